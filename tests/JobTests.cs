@@ -7,15 +7,15 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each job run from the example's scene and commands, as a player would.</summary>
-public class JobTests
+/// <summary>A fresh scene from the example, played by its commands as a player would.</summary>
+public abstract class SceneTest
 {
-    readonly Scene scene = new Scene();
+    protected readonly Scene scene = new Scene();
     readonly StringWriter output = new StringWriter();
 
-    public JobTests() => Console.SetOut(output);
+    protected SceneTest() => Console.SetOut(output);
 
-    string Run(params string[] lines)
+    protected string Run(params string[] lines)
     {
         output.GetStringBuilder().Clear();
         foreach (var line in lines) scene.Do(line);
@@ -23,7 +23,7 @@ public class JobTests
     }
 
     /// <summary>Plays on to a point of scaled time, giving answer 2 to each question.</summary>
-    string Play(float until)
+    protected string Play(float until)
     {
         var said = "";
         while (Time.time < until)
@@ -33,12 +33,16 @@ public class JobTests
         return said;
     }
 
-    static GameObject[] Bugs() => Engine.Objects.Where(o => o.CompareTag("Bug")).ToArray();
+    protected static GameObject[] Bugs() => Engine.Objects.Where(o => o.CompareTag("Bug")).ToArray();
 
-    static GameObject[] Obstacles() => Engine.Objects.Where(o => o.transform.parent?.gameObject.name == "ObstacleGenerator").ToArray();
+    protected static GameObject[] Obstacles() => Engine.Objects.Where(o => o.transform.parent?.gameObject.name == "ObstacleGenerator").ToArray();
 
-    static Vector3 At(string name) => Engine.Find(name).transform.position;
+    protected static Vector3 At(string name) => Engine.Find(name).transform.position;
+}
 
+/// <summary>Each job, run from the start.</summary>
+public class JobTests : SceneTest
+{
     [Fact]
     public void StartFadesToBlackThenStartsOnce()
     {

@@ -1,25 +1,11 @@
-using System;
-using System.IO;
 using System.Linq;
 using com.ootii.Messages;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The clamps, ignored inputs and choices that the jobs rest on.</summary>
-public class RuleTests
+public class RuleTests : SceneTest
 {
-    readonly Scene scene = new Scene();
-    readonly StringWriter output = new StringWriter();
-
-    public RuleTests() => Console.SetOut(output);
-
-    string Run(params string[] lines)
-    {
-        output.GetStringBuilder().Clear();
-        foreach (var line in lines) scene.Do(line);
-        return output.ToString();
-    }
-
     [Fact]
     public void GaugesHeartsAndNeckAreClamped()
     {
@@ -37,7 +23,7 @@ public class RuleTests
         Assert.Equal("heart3", scene.heartMeter.image.sprite.name);
 
         Run("stick 1 0 -1", "wait 1");
-        Assert.Equal(scene.birds[1].transform.position.y + 0.3f, Engine.Find("BirdBHead").transform.position.y, 2);
+        Assert.Equal(scene.birds[1].transform.position.y + 0.3f, At("BirdBHead").y, 2);
     }
 
     [Fact]
@@ -66,7 +52,7 @@ public class RuleTests
         Run("press system Start", "wait 1.1");
         scene.dayManager.timeOfDay = timeOfDay;
         Run("wait 40");
-        var seen = Engine.Objects.Where(o => o.CompareTag("Bug")).Select(o => o.transform.parent.gameObject.name.Replace("(Clone)", ""));
+        var seen = Bugs().Select(o => o.transform.parent.gameObject.name.Replace("(Clone)", ""));
         Assert.Equal(kinds, string.Join(" ", seen.Distinct().OrderBy(n => n)));
     }
 }
