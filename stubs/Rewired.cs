@@ -32,7 +32,11 @@ namespace Rewired
         public class MapHelper
         {
             internal bool enabled = true;
-            public void SetMapsEnabled(bool state, int categoryId) => enabled = categoryId == 0 ? state : enabled;
+
+            public void SetMapsEnabled(bool state, int categoryId)
+            {
+                if (categoryId == 0) enabled = state;
+            }
         }
 
         /// <summary>The host presses a button; GetButtonDown sees it in the next frame only.</summary>
