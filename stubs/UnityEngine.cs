@@ -13,7 +13,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> live = new List<GameObject>();
         static readonly List<Object> doomed = new List<Object>();
         static readonly List<Routine> routines = new List<Routine>();
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static float fixedLeft;
 
         class Routine { public MonoBehaviour owner; public IEnumerator body; public double until; public int frame; }
@@ -122,10 +122,13 @@ namespace UnityEngine
         /// <summary>Calls a message method by name, private ones included, as Unity does.</summary>
         internal static void Call(Component c, string name, params object[] args)
         {
-            var key = (c.GetType(), name);
+            var key = (c.GetType(), name, args.Length);
             if (!methods.TryGetValue(key, out var m))
-                methods[key] = m = c.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (m != null && m.GetParameters().Length == args.Length) m.Invoke(c, args);
+            {
+                m = c.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                methods[key] = m = m?.GetParameters().Length == args.Length ? m : null;
+            }
+            m?.Invoke(c, args);
         }
 
         public static GameObject Find(string name) => live.FirstOrDefault(go => go.name == name);
