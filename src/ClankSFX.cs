@@ -26,7 +26,7 @@ public class ClankSFX : MonoBehaviour
         // The index is 0 to 3, so clanks needs at least four entries.
         int randomIndex = UnityEngine.Random.Range(0, 4);
         clanks[randomIndex].pitch = UnityEngine.Random.Range(0.8f, 1.2f);
-        AudioSource.PlayClipAtPoint(clanks[randomIndex].clip, Vector3.zero);
+        clanks[randomIndex].Play();
     }
 
     void OnPlayBootSFX(IMessage rMessage)
@@ -34,7 +34,7 @@ public class ClankSFX : MonoBehaviour
         // The index is 0 to 2, so boots needs at least three entries.
         int randomIndex = UnityEngine.Random.Range(0, 3);
         boots[randomIndex].pitch = UnityEngine.Random.Range(0.8f, 1.2f);
-        AudioSource.PlayClipAtPoint(boots[randomIndex].clip, Vector3.zero);
+        boots[randomIndex].Play();
     }
 
     void OnPlayLilySFX(IMessage rMessage)
@@ -42,6 +42,6 @@ public class ClankSFX : MonoBehaviour
         // The index is 0 to 2, so lilys needs at least three entries.
         int randomIndex = UnityEngine.Random.Range(0, 3);
         lilys[randomIndex].pitch = UnityEngine.Random.Range(0.8f, 1.2f);
-        AudioSource.PlayClipAtPoint(lilys[randomIndex].clip, Vector3.zero);
+        lilys[randomIndex].Play();
     }
 }

@@ -442,8 +442,6 @@ namespace UnityEngine
 
         public void PlayDelayed(float delay) => delayedTo = Time.unscaledTime + delay;
 
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => Console.WriteLine($"sound: {clip.name}");
-
         void Update()
         {
             if (Time.unscaledTime >= delayedTo - 1e-4f) Play();
