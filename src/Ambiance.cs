@@ -46,11 +46,11 @@ public class Ambiance : MonoBehaviour
         timeSequence.AppendInterval(intervalLength);
         timeSequence.AppendCallback(TransitionDawnToDay);
         timeSequence.AppendInterval(intervalLength);
-        timeSequence.AppendCallback(TransitionDawnToDusk);
+        timeSequence.AppendCallback(TransitionDayToDusk);
         timeSequence.AppendInterval(intervalLength);
-        timeSequence.AppendCallback(TransitionDawnToNight);
+        timeSequence.AppendCallback(TransitionDuskToNight);
         timeSequence.AppendInterval(intervalLength);
-        timeSequence.AppendCallback(TransitionDawnToDawn);
+        timeSequence.AppendCallback(TransitionNightToDawn);
     }
 
     private void OnGameRestart(IMessage rMessage)
@@ -60,11 +60,11 @@ public class Ambiance : MonoBehaviour
         timeSequence.AppendInterval(intervalLength);
         timeSequence.AppendCallback(TransitionDawnToDay);
         timeSequence.AppendInterval(intervalLength);
-        timeSequence.AppendCallback(TransitionDawnToDusk);
+        timeSequence.AppendCallback(TransitionDayToDusk);
         timeSequence.AppendInterval(intervalLength);
-        timeSequence.AppendCallback(TransitionDawnToNight);
+        timeSequence.AppendCallback(TransitionDuskToNight);
         timeSequence.AppendInterval(intervalLength);
-        timeSequence.AppendCallback(TransitionDawnToDawn);
+        timeSequence.AppendCallback(TransitionNightToDawn);
     }
 
     private void DawnAudioPlay()
@@ -78,17 +78,17 @@ public class Ambiance : MonoBehaviour
         snapshotDay.TransitionTo(transitionLength);
     }
 
-    private void TransitionDawnToDusk()
+    private void TransitionDayToDusk()
     {
         snapshotDusk.TransitionTo(transitionLength);
     }
 
-    private void TransitionDawnToNight()
+    private void TransitionDuskToNight()
     {
         snapshotNight.TransitionTo(transitionLength);
     }
 
-    private void TransitionDawnToDawn()
+    private void TransitionNightToDawn()
     {
         snapshotDawn.TransitionTo(transitionLength);
     }
