@@ -71,7 +71,7 @@ public class BirdController : MonoBehaviour
     {
         headFollow.isFollowing = false;
         headCollider.enabled = false;
-        nextState = BirdController.BirdStates.Angry;
+        nextState = BirdStates.Angry;
         MessageDispatcher.SendMessage("BirdsChirpSFX", 0);
         MessageDispatcher.SendMessage("WrongSFX", 0);
         // Both birds get this broadcast, so only the captain sends the heart change, once per
@@ -84,7 +84,7 @@ public class BirdController : MonoBehaviour
     {
         headFollow.isFollowing = false;
         headCollider.enabled = false;
-        nextState = BirdController.BirdStates.Chirping;
+        nextState = BirdStates.Chirping;
         MessageDispatcher.SendMessage("BirdsChirpSFX", 0);
         MessageDispatcher.SendMessage("NeutralSFX", 0);
         StartCoroutine(Emote());
@@ -94,7 +94,7 @@ public class BirdController : MonoBehaviour
     {
         headFollow.isFollowing = false;
         headCollider.enabled = false;
-        nextState = BirdController.BirdStates.Happy;
+        nextState = BirdStates.Happy;
         MessageDispatcher.SendMessage("BirdsChirpSFX", 0);
         MessageDispatcher.SendMessage("CorrectSFX", 0);
         if (isCaptain) MessageDispatcher.SendMessage("HeartIncrease", 0);
@@ -122,18 +122,17 @@ public class BirdController : MonoBehaviour
         headCollider.enabled = false;
         // Every bird flips, so the two roles swap.
         isCaptain = !isCaptain;
-        nextState = BirdController.BirdStates.Switching;
+        nextState = BirdStates.Switching;
     }
 
     void SwitchEnd()
     {
         anim.Play("Idle");
-        nextState = BirdController.BirdStates.Idle;
+        nextState = BirdStates.Idle;
         headFollow.isFollowing = !isCaptain;
         headCollider.enabled = !isCaptain;
         // Position is 0 for the captain and 1 for the other bird.
-        anim.SetFloat("Position", isCaptain ? 0f : 1f
-        );
+        anim.SetFloat("Position", isCaptain ? 0f : 1f);
         isSwitching = false;
     }
 
@@ -154,7 +153,7 @@ public class BirdController : MonoBehaviour
         // nextState is applied at most once per frame. The handler fires animator triggers named
         // after the enum values, so renaming a value needs a matching trigger.
         if (state != nextState) {
-            BirdController.BirdStates prevState = state;
+            BirdStates prevState = state;
             state = nextState;
 
             if (OnStateChanged != null) {
@@ -182,11 +181,11 @@ public class BirdController : MonoBehaviour
             // Only horizontal stick input counts as steering.
             if (Mathf.Approximately(moveOutput.x, 0f))
             {
-                nextState = BirdController.BirdStates.Idle;
+                nextState = BirdStates.Idle;
             }
             else
             {
-                nextState = BirdController.BirdStates.Steering;
+                nextState = BirdStates.Steering;
             }
         }
 
