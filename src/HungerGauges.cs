@@ -31,15 +31,15 @@ public class HungerGauges : MonoBehaviour
     void OnHungerMeterIncrease(IMessage rMessage)
     {
         // Data must be a boxed int: 0 feeds A and 1 feeds B; other values are ignored.
-        int p = (int)rMessage.Data;
+        int birdID = (int)rMessage.Data;
 
-        if (p == 0)
+        if (birdID == 0)
         {
             // This is not clamped here; the next Update caps it at 1.
             hungerA += 0.25f;
         }
 
-        if (p == 1)
+        if (birdID == 1)
         {
             hungerB += 0.25f;
         }

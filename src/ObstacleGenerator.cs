@@ -39,11 +39,11 @@ public class ObstacleGenerator : MonoBehaviour
     {
         // The integer Range excludes its maximum, so only indices 0 to 2 are chosen; obstacles
         // needs at least three entries.
-        var t = Random.Range(0, 3);
+        var randomIndex = Random.Range(0, 3);
 
         // Obstacles are parented to this object at y 0 and z 1.15, while bugs below are spawned
         // unparented at z 7.
-        Instantiate(obstacles[t], new Vector3(Random.Range(boundsX.x, boundsX.y), 0f, 1.15f),
+        Instantiate(obstacles[randomIndex], new Vector3(Random.Range(boundsX.x, boundsX.y), 0f, 1.15f),
             Quaternion.identity, transform);
     }
 
