@@ -72,12 +72,12 @@ public class Scene
         generator.dayManager = dayManager;
         generator.boundsX = new Vector2(-2f, 2f);
         generator.boundsY = new Vector2(0.5f, 1.5f);
-        generator.obstacles = new[] { "Clank", "Boot", "Lily" }.Select(tag => Prefab<Obstacle>(tag, "Obstacle", tag, 8, false)).ToArray();
+        generator.obstacles = new[] { "Clank", "Boot", "Lily" }.Select(tag => Prefab<Obstacle>(tag, "Obstacle", tag, LayerMask.NameToLayer("Obstacle"), false)).ToArray();
         generator.ladybug = Prefab<Bug>("Ladybug", "Bug", "Bug", 0, true);
         generator.dragonfly = Prefab<Bug>("Dragonfly", "Bug", "Bug", 0, true);
         generator.firefly = Prefab<Bug>("Firefly", "Bug", "Bug", 0, true);
         var recycle = Make("Recycle");
-        recycle.layer = 9;
+        recycle.layer = LayerMask.NameToLayer("Recycle");
         recycle.AddComponent<Collider>().isTrigger = true;
 
         var kettleObject = Make("Kettle");
