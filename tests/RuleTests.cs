@@ -3,7 +3,7 @@ using com.ootii.Messages;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The clamps, ignored inputs and choices that the jobs rest on.</summary>
+/// <summary>The clamps, ignored inputs and choices that play rests on.</summary>
 public class RuleTests : SceneTest
 {
     [Fact]

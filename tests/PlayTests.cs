@@ -40,8 +40,8 @@ public abstract class SceneTest
     protected static Vector3 At(string name) => Engine.Find(name).transform.position;
 }
 
-/// <summary>Each job, run from the start.</summary>
-public class JobTests : SceneTest
+/// <summary>Each part of play, from the start.</summary>
+public class PlayTests : SceneTest
 {
     [Fact]
     public void StartFadesToBlackThenStartsOnce()
